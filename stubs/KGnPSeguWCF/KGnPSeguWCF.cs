@@ -118,7 +118,7 @@ namespace KGnPSeguWCF
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
             string clave = pDataIN != null && pDataIN.Length > 1 ? pDataIN[1] as string : null;
-            if (string.IsNullOrEmpty(pDataIN?[0] as string) || string.IsNullOrEmpty(clave))
+            if (string.IsNullOrEmpty(clave) || string.IsNullOrEmpty(pDataIN[0] as string))
             {
                 pDataOUT = null;
                 pStError = "Usuario o clave vacíos";
