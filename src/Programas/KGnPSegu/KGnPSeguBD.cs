@@ -298,7 +298,7 @@ namespace KGnPSeguBD
 
         public int Generic(object pDataIN, out object pDataOUT)
         {
-            object[] _data; ;
+            object[] _data;
             if (pDataIN is DBNull)
                 _data = new object[] { "" };
             else
@@ -403,8 +403,7 @@ namespace KGnPSeguBD
             try
             {
                 object[] dataIN = (object[])pDataIN;
-                int result = com.GenerarRMT(dataIN);
-                return result;
+                return com.GenerarRMT(dataIN);
             }
             catch (FaultException ex)
             {
