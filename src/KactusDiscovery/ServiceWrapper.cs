@@ -2,15 +2,15 @@ namespace KactusDiscovery
 {
     using System.ServiceModel;
 
-    // Abre el canal WCF del contrato T en el servidor de aplicaciones valueA (host), puerto valueB.
+    // Abre el canal WCF del contrato T en el servidor de aplicaciones host:puerto.
     public class ServiceWrapper<T>
     {
         public T Channel { get; private set; }
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string host, string puerto)
         {
             string nombre = typeof(T).Name.StartsWith("I") ? typeof(T).Name.Substring(1) : typeof(T).Name;
-            EndpointAddress direccion = new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + nombre);
+            EndpointAddress direccion = new EndpointAddress("net.tcp://" + host + ":" + puerto + "/" + nombre);
             Channel = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), direccion).CreateChannel();
         }
     }
