@@ -16,7 +16,6 @@ namespace KGnPSeguWCF
         // Proveedor -> registros; la clave de un registro es el texto antes de su primer ';'.
         private static readonly Dictionary<string, List<string>> proveedores = new Dictionary<string, List<string>>();
         private string usuario;
-        private object empresa;
 
         public static ServiceHost Abrir(int puerto)
         {
@@ -163,7 +162,6 @@ namespace KGnPSeguWCF
         public void AsignaEmpresa(object[] pDataIN)
         {
             Sesion();
-            empresa = pDataIN[0];
             Console.WriteLine("AsignaEmpresa " + usuario + ": " + string.Join(",", pDataIN));
         }
 
