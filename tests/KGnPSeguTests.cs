@@ -7,11 +7,12 @@ using System.ServiceModel;
 using KGnPSeguBD;
 using Xunit;
 
-// Cada prueba usa KGnPSegu como el cliente Delphi: new, Set_Appserver, ProgramLogin; un solo servidor para todas.
+// Cada prueba usa KGnPSegu como el cliente Delphi: new, Set_Appserver, ProgramLogin; cada una con su servidor,
+// porque el TcpChannelListener de Mono puede perder una conexión que llega mientras cierra la sesión anterior.
 public class KGnPSeguTests : IDisposable
 {
-    static readonly int puerto = PuertoLibre();
-    static ServiceHost host = KGnPSeguWCF.KGnPSeguWCF.Abrir(puerto);
+    readonly int puerto = PuertoLibre();
+    ServiceHost host;
     readonly KGnPSegu segu;
     readonly int resultado;
     readonly object datos;
@@ -19,6 +20,7 @@ public class KGnPSeguTests : IDisposable
 
     public KGnPSeguTests()
     {
+        host = KGnPSeguWCF.KGnPSeguWCF.Abrir(puerto);
         string error;
         segu = Conectar("clave", out resultado, out datos, out error);
     }
@@ -26,6 +28,7 @@ public class KGnPSeguTests : IDisposable
     public void Dispose()
     {
         segu.Dispose();
+        host.Close();
     }
 
     static int PuertoLibre()
@@ -37,7 +40,7 @@ public class KGnPSeguTests : IDisposable
         return p;
     }
 
-    static KGnPSegu Conectar(string clave, out int resultado, out object datos, out string error)
+    KGnPSegu Conectar(string clave, out int resultado, out object datos, out string error)
     {
         KGnPSegu s = new KGnPSegu();
         s.Set_Appserver("localhost", puerto.ToString());
